@@ -10,6 +10,17 @@ using OrderedPropertyGrid;
 namespace faogen
 {
     /// <summary>
+    /// Generation mode of an object. The object list's ImageIndex holds it and so also picks the
+    /// mode's icon from objlist_icons.
+    /// </summary>
+    public enum generation_modes
+    {
+        none = 0,
+        vertices = 1,
+        textures = 2
+    }
+
+    /// <summary>
     /// Read-only X, Y and Z. The converter shows them as one summary line with expandable children.
     /// </summary>
     [TypeConverter(typeof(dimensions_cvt))]

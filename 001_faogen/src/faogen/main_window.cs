@@ -290,7 +290,7 @@ namespace faogen
 			uint edges_color = settings_.edges_color_;
 			uint solid_color = settings_.solid_color_;
 			uint bbox_color = settings_.bbox_color_;
-			int up_axis = (settings_.UpAxis == settings.up_axis.z_up) ? 0 : 1;
+			int up_axis = (settings_.UpAxis == settings.up_axis.Z) ? 0 : 1;
 			generator.set_settings(back_color, edges_color, solid_color, bbox_color, up_axis, settings_.FOV,
 								   settings_.AntiAliasLines ? 1 : 0, settings_.MipMaps ? 1 : 0,
 								   (int)settings_.ImageSaveFormat);
@@ -1323,7 +1323,7 @@ namespace faogen
 				uint edges_color = settings_.edges_color_;
 				uint solid_color = settings_.solid_color_;
 				uint bbox_color = settings_.bbox_color_;
-				int up_axis = ( settings_.UpAxis == settings.up_axis.z_up ) ? 0 : 1;
+				int up_axis = ( settings_.UpAxis == settings.up_axis.Z ) ? 0 : 1;
 				generator.set_settings(back_color, edges_color, solid_color, bbox_color, up_axis, settings_.FOV,
 									   settings_.AntiAliasLines ? 1 : 0, settings_.MipMaps ? 1 : 0,
 									   (int)settings_.ImageSaveFormat);
