@@ -111,7 +111,7 @@ namespace faogen
 				if(info.has_texcoords != 0)
 				{
 					obj_tex_provider p = (obj_tex_provider)opts;
-					return generate_object_tex(obj_index, p.depth_size, p.depth_offset, p.overbright, p.icosa_segs, !p.use_step, p.hemisphere, p.tex_width, p.tex_height, p.edge_flood);
+					return generate_object_tex(obj_index, p.depth_size, p.depth_offset, p.overbright, p.icosa_segs, !p.use_step, p.hemisphere, p.tex_size.Width, p.tex_size.Height, p.edge_flood);
 				}
 			}
 			return true;

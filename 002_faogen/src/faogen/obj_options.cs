@@ -53,10 +53,18 @@ namespace faogen
 		public bool hemisphere;
 	}
 
+	/// <summary>
+	/// Texture size as the window program's presets store it: tex_size with Width and Height.
+	/// </summary>
+	public class texture_size
+	{
+		public uint Width = 512;
+		public uint Height = 512;
+	}
+
 	public class obj_tex_provider:obj_vert_only_provider
 	{
-		public uint tex_width = 512;
-		public uint tex_height = 512;
+		public texture_size tex_size = new texture_size();
 		public uint edge_flood = 16;
 	}
 }
