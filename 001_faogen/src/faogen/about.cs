@@ -189,22 +189,32 @@ namespace faogen
         }
         #endregion
 
+        /// <summary>
+        /// Hands a URL or document to the shell, which opens it with the default handler. Mono
+        /// cannot shell-execute one on Linux, so there it goes to the desktop's opener, xdg-open.
+        /// </summary>
+        public static void open_url(string url)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", "\"" + url + "\"");
+            else
+                System.Diagnostics.Process.Start(url);
+        }
+
         private void home_button_Click(object sender, System.EventArgs e)
         {
-            // Process.Start on a URL hands it to the shell, which opens it with the default
-            // handler.
-            System.Diagnostics.Process.Start("http://www.sampleworks.example/faogen.html");
+            open_url("http://www.sampleworks.example/faogen.html");
         }
 
         private void report_button_Click(object sender, System.EventArgs e)
         {
             // The subject line includes the current version string.
-            System.Diagnostics.Process.Start("mailto:support@sampleworks.example?subject=[report] faogen " + generator.get_version_marshal());
+            open_url("mailto:support@sampleworks.example?subject=[report] faogen " + generator.get_version_marshal());
         }
 
         private void order_button_Click(object sender, System.EventArgs e)
         {
-            System.Diagnostics.Process.Start("http://www.sampleworks.example/faogen_buy.html");
+            open_url("http://www.sampleworks.example/faogen_buy.html");
         }
 
         private void register_button_Click(object sender, System.EventArgs e)

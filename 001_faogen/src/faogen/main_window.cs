@@ -1392,7 +1392,7 @@ namespace faogen
 				string path = (string)key.GetValue("install_path");
 				if(path != null)
 				{
-					System.Diagnostics.Process.Start(path + "\\faogen.chm");
+					about.open_url(Path.Combine(path, "faogen.chm"));
 				}
 				key.Close();
 			}

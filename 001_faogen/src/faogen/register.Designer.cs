@@ -150,7 +150,7 @@ namespace faogen
 		#endregion
 
 		private void order_button_Click(object sender, System.EventArgs e) {
-			System.Diagnostics.Process.Start("http://www.vendor-shop.example/faogen_buy.html");
+			about.open_url("http://www.vendor-shop.example/faogen_buy.html");
 		}
 
 		private void ok_button_Click(object sender, System.EventArgs e) {
