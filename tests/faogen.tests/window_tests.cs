@@ -208,7 +208,9 @@ public class window_tests
 			press(w, "setup_toolbar", "vertex_mode");
 			((obj_vert_only_provider)list(w).Items[0].Tag).Quality = 9;
 
-			call(w, "open_file", model);
+			// dropping the file on the window opens it again
+			DataObject drop = new DataObject(DataFormats.FileDrop, new[] { model });
+			call(w, "main_window_DragDrop", w, new DragEventArgs(drop, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
 			Assert.True(File.Exists(model + ".faogen"));
 			Assert.Equal((int)generation_modes.vertices, list(w).Items[0].ImageIndex);
 			Assert.Equal(9u, ((obj_vert_only_provider)list(w).Items[0].Tag).Quality);
