@@ -88,7 +88,7 @@ public class batch_tests
 			new XmlSerializer(typeof(faogen.obj_info_provider)).Serialize(file, preset);
 
 		string output = run(dir, "-i scene.obj -fao tex.fao");
-		Assert.Contains("Using tex.fao", output);
+		Assert.Contains("Using tex.fao\nLoaded 3 objects", output);
 		Assert.Contains("Generating AO for floor...\tOk", output);
 		int w, h;
 		models.read_tga(Path.Combine(dir, "floor.tga"), out w, out h);

@@ -279,7 +279,7 @@ namespace faogenbatch
 				Console.Write("\n  Output file [-o]:          " + out_file);
 			
 			if(opts != null)
-				Console.Write("\n  Using " + opts_filename);
+				Console.Write("\n  Using " + opts_filename + '\n');
 			else
 			{
 				Console.Write("\n  DepthMapSize [-depthsize]: " + depth_size);
