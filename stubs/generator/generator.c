@@ -464,6 +464,27 @@ static int start_job(unsigned obj_index, unsigned depth_size, float zoffset, flo
 	return 1;
 }
 
+/* Texel rectangle [box0, box2) x [box1, box3) of a triangle of a w x h grid; 0 when it has no area. */
+static inline int triangle_box(const float *x, const float *y, int w, int h, float *area, int *box)
+{
+	*area = (x[1] - x[0]) * (y[2] - y[0]) - (x[2] - x[0]) * (y[1] - y[0]);
+	box[0] = (int)fmaxf(0, floorf(fminf(x[0], fminf(x[1], x[2]))));
+	box[1] = (int)fmaxf(0, floorf(fminf(y[0], fminf(y[1], y[2]))));
+	box[2] = (int)fminf(w, ceilf(fmaxf(x[0], fmaxf(x[1], x[2]))));
+	box[3] = (int)fminf(h, ceilf(fmaxf(y[0], fmaxf(y[1], y[2]))));
+	return *area != 0;
+}
+
+/* Barycentric weights of the centre of texel (tx, ty); 0 when it lies outside the triangle. */
+static inline int barycentric(const float *x, const float *y, float area, int tx, int ty, float *b)
+{
+	float px = tx + 0.5f, py = ty + 0.5f;
+	b[0] = ((x[1] - px) * (y[2] - py) - (x[2] - px) * (y[1] - py)) / area;
+	b[1] = ((x[2] - px) * (y[0] - py) - (x[0] - px) * (y[2] - py)) / area;
+	b[2] = 1 - b[0] - b[1];
+	return b[0] >= 0 && b[1] >= 0 && b[2] >= 0;
+}
+
 static void alloc_samples(int n)
 {
 	job.nsamples = n;
@@ -506,29 +527,20 @@ int aogen_tex_start(unsigned obj_index, unsigned depth_size, float zoffset, floa
 			x[j] = o->uv[2 * c[j]] * w;
 			y[j] = o->uv[2 * c[j] + 1] * h;
 		}
-		float area = (x[1] - x[0]) * (y[2] - y[0]) - (x[2] - x[0]) * (y[1] - y[0]);
-		if(area == 0)
+		float area, b[3];
+		int box[4];
+		if(!triangle_box(x, y, w, h, &area, box))
 			continue;
-		int x0 = (int)floorf(fminf(x[0], fminf(x[1], x[2]))), x1 = (int)ceilf(fmaxf(x[0], fmaxf(x[1], x[2])));
-		int y0 = (int)floorf(fminf(y[0], fminf(y[1], y[2]))), y1 = (int)ceilf(fmaxf(y[0], fmaxf(y[1], y[2])));
-		if(x0 < 0) x0 = 0;
-		if(y0 < 0) y0 = 0;
-		if(x1 > w) x1 = w;
-		if(y1 > h) y1 = h;
-		for(int ty = y0; ty < y1; ty++)
-			for(int tx = x0; tx < x1; tx++) {
-				float px = tx + 0.5f, py = ty + 0.5f;
-				float b0 = ((x[1] - px) * (y[2] - py) - (x[2] - px) * (y[1] - py)) / area;
-				float b1 = ((x[2] - px) * (y[0] - py) - (x[0] - px) * (y[2] - py)) / area;
-				float b2 = 1 - b0 - b1;
-				if(b0 < 0 || b1 < 0 || b2 < 0)
+		for(int ty = box[1]; ty < box[3]; ty++)
+			for(int tx = box[0]; tx < box[2]; tx++) {
+				if(!barycentric(x, y, area, tx, ty, b))
 					continue;
 				int *s = &job.texel_sample[ty * w + tx];
 				if(*s < 0)
 					*s = n++;
 				for(int k = 0; k < 3; k++) {
-					job.spos[3 * *s + k] = b0 * o->pos[3 * c[0] + k] + b1 * o->pos[3 * c[1] + k] + b2 * o->pos[3 * c[2] + k];
-					job.snrm[3 * *s + k] = b0 * o->nrm[3 * c[0] + k] + b1 * o->nrm[3 * c[1] + k] + b2 * o->nrm[3 * c[2] + k];
+					job.spos[3 * *s + k] = b[0] * o->pos[3 * c[0] + k] + b[1] * o->pos[3 * c[1] + k] + b[2] * o->pos[3 * c[2] + k];
+					job.snrm[3 * *s + k] = b[0] * o->nrm[3 * c[0] + k] + b[1] * o->nrm[3 * c[1] + k] + b[2] * o->nrm[3 * c[2] + k];
 				}
 				float *nr = &job.snrm[3 * *s];
 				if(nr[0] != 0 || nr[1] != 0 || nr[2] != 0)
@@ -573,24 +585,19 @@ static void iteration(void)
 			float x[3], y[3], h[3];
 			for(int j = 0; j < 3; j++)
 				PROJECT(&o->pos[3 * o->tri[3 * t + j]], x[j], y[j], h[j]);
-			float area = (x[1] - x[0]) * (y[2] - y[0]) - (x[2] - x[0]) * (y[1] - y[0]);
-			if(area == 0)
+			float area, b[3];
+			int box[4];
+			if(!triangle_box(x, y, size, size, &area, box))
 				continue;
-			int x0 = (int)fmaxf(0, floorf(fminf(x[0], fminf(x[1], x[2])))), x1 = (int)fminf(size, ceilf(fmaxf(x[0], fmaxf(x[1], x[2]))));
-			int y0 = (int)fmaxf(0, floorf(fminf(y[0], fminf(y[1], y[2])))), y1 = (int)fminf(size, ceilf(fmaxf(y[0], fmaxf(y[1], y[2]))));
-			if(x0 < dirty[0]) dirty[0] = x0;
-			if(y0 < dirty[1]) dirty[1] = y0;
-			if(x1 > dirty[2]) dirty[2] = x1;
-			if(y1 > dirty[3]) dirty[3] = y1;
-			for(int ty = y0; ty < y1; ty++)
-				for(int tx = x0; tx < x1; tx++) {
-					float px = tx + 0.5f, py = ty + 0.5f;
-					float b0 = ((x[1] - px) * (y[2] - py) - (x[2] - px) * (y[1] - py)) / area;
-					float b1 = ((x[2] - px) * (y[0] - py) - (x[0] - px) * (y[2] - py)) / area;
-					float b2 = 1 - b0 - b1;
-					if(b0 < 0 || b1 < 0 || b2 < 0)
+			for(int k = 0; k < 2; k++) {
+				if(box[k] < dirty[k]) dirty[k] = box[k];
+				if(box[k + 2] > dirty[k + 2]) dirty[k + 2] = box[k + 2];
+			}
+			for(int ty = box[1]; ty < box[3]; ty++)
+				for(int tx = box[0]; tx < box[2]; tx++) {
+					if(!barycentric(x, y, area, tx, ty, b))
 						continue;
-					float z = b0 * h[0] + b1 * h[1] + b2 * h[2];
+					float z = b[0] * h[0] + b[1] * h[1] + b[2] * h[2];
 					if(z > map[ty * size + tx])
 						map[ty * size + tx] = z;
 				}
