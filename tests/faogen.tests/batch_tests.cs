@@ -94,6 +94,12 @@ public class batch_tests
 		models.read_tga(Path.Combine(dir, "floor.tga"), out w, out h);
 		Assert.Equal(128, w);
 		Assert.Equal(32, h);
+
+		// a preset that cannot be read generates nothing
+		File.Delete(Path.Combine(dir, "floor.tga"));
+		output = run(dir, "-i scene.obj -fao missing.fao");
+		Assert.Contains("Generating AO for floor...\tOk", output);
+		Assert.False(File.Exists(Path.Combine(dir, "floor.tga")));
 	}
 
 	[Fact]
