@@ -152,11 +152,14 @@ static int add_corner(object *o, int v, int t, int n, const float *vs, const flo
 	for(; hash_keys[h] >= 0; h = (h + 1) & (hash_cap - 1))
 		if(!memcmp(&o->key[3 * hash_keys[h]], key, sizeof(key)))
 			return hash_keys[h];
-	int c = o->ncorner++, cap = o->corner_cap;
-	grow((void **)&o->pos, &cap, o->ncorner, 3 * sizeof(float)); cap = o->corner_cap;
-	grow((void **)&o->nrm, &cap, o->ncorner, 3 * sizeof(float)); cap = o->corner_cap;
-	grow((void **)&o->uv, &cap, o->ncorner, 2 * sizeof(float)); cap = o->corner_cap;
-	grow((void **)&o->key, &o->corner_cap, o->ncorner, 3 * sizeof(int));
+	int c = o->ncorner++;
+	if(c == o->corner_cap) {
+		o->corner_cap = c ? 2 * c : 64;
+		o->pos = realloc(o->pos, o->corner_cap * 3 * sizeof(float));
+		o->nrm = realloc(o->nrm, o->corner_cap * 3 * sizeof(float));
+		o->uv = realloc(o->uv, o->corner_cap * 2 * sizeof(float));
+		o->key = realloc(o->key, o->corner_cap * 3 * sizeof(int));
+	}
 	memcpy(&o->key[3 * c], key, sizeof(key));
 	memcpy(&o->pos[3 * c], &vs[3 * v], 3 * sizeof(float));
 	if(n >= 0)
