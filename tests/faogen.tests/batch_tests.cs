@@ -1,3 +1,4 @@
+extern alias batch;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
@@ -94,6 +95,10 @@ public class batch_tests
 		models.read_tga(Path.Combine(dir, "floor.tga"), out w, out h);
 		Assert.Equal(128, w);
 		Assert.Equal(32, h);
+
+		// a preset that may only be read, here as it is held open for reading, loads all the same
+		using(new FileStream(Path.Combine(dir, "tex.fao"), FileMode.Open, FileAccess.Read, FileShare.Read))
+			Assert.IsType<batch::faogen.obj_tex_provider>(batch::faogen.obj_info_provider.load(Path.Combine(dir, "tex.fao")));
 
 		// a preset that cannot be read generates nothing
 		File.Delete(Path.Combine(dir, "floor.tga"));

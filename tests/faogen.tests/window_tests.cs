@@ -215,6 +215,11 @@ public class window_tests
 			Assert.Equal((int)generation_modes.vertices, list(w).Items[0].ImageIndex);
 			Assert.Equal(9u, ((obj_vert_only_provider)list(w).Items[0].Tag).Quality);
 			Assert.Equal((int)generation_modes.vertices, list(w).Items[1].ImageIndex);
+
+			// options that may only be read, here as they are held open for reading, apply all the same
+			using(new FileStream(model + ".faogen", FileMode.Open, FileAccess.Read, FileShare.Read))
+				call(w, "merge_file", model);
+			Assert.Equal((int)generation_modes.vertices, list(w).Items[3].ImageIndex);
 		}
 	}
 

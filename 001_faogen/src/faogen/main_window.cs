@@ -1045,7 +1045,7 @@ namespace faogen
 			string scene_opts = filename + ".faogen";
 			try
 			{
-				using(FileStream file = new FileStream(scene_opts, FileMode.Open))
+				using(FileStream file = new FileStream(scene_opts, FileMode.Open, FileAccess.Read))
 				{
 					XmlSerializer serializer = new XmlSerializer(typeof(ArrayList), new Type[]
 						{typeof(obj_info_provider), typeof(obj_vert_only_provider), typeof(obj_tex_provider)});
@@ -1748,7 +1748,7 @@ namespace faogen
 				{
 					try
 					{
-						using(FileStream file = new FileStream(open_dialog.FileName, FileMode.Open))
+						using(FileStream file = new FileStream(open_dialog.FileName, FileMode.Open, FileAccess.Read))
 						{
 							XmlSerializer serializer = new XmlSerializer(typeof(obj_info_provider));
 							obj_info_provider opt = (obj_info_provider)serializer.Deserialize(file);

@@ -16,7 +16,7 @@ namespace faogen
 		{
 			try
 			{
-				using(FileStream fs = new FileStream(filename, FileMode.Open))
+				using(FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
 				{
 					XmlReaderSettings settings = new XmlReaderSettings();
 					// DTDs and external resolution are turned off so preset files cannot pull in
@@ -30,8 +30,9 @@ namespace faogen
 					}
 				}
 			}
-			catch
+			catch(System.Exception e)
 			{
+				System.Console.WriteLine("Cannot load " + filename + ": " + e.Message);
 			}
 			return new obj_info_provider();
 		}
