@@ -387,7 +387,7 @@ namespace faogen
             // For example, 5 gives 32, 300 gives 512, 512 stays 512 and 5000 gives 4096.
             UInt32 b = 32;
 
-            for (; b < x; b *= 2) ;
+            for (; b < x && b < 4096; b *= 2) ;
 
             return b <= 4096 ? b : 4096;
         }

@@ -211,7 +211,7 @@ namespace faogen
 			// a directory.
 			int slash_index = filename.LastIndexOfAny(new char[] {'\\', '/'});
 			int scene_start = (slash_index < 0 ? 0 : slash_index + 1);
-			int scene_len = (dot_index < 0 ? filename.Length : dot_index) - scene_start;
+			int scene_len = (dot_index < scene_start ? filename.Length : dot_index) - scene_start;
 			scene_name = filename.Substring(scene_start, scene_len);
 			Text = scene_name + " - faogen";
 		}
@@ -1641,6 +1641,7 @@ namespace faogen
 				if(!dlg.Created)
 				{
 					generator.aogen_tex_cancel();
+					Cursor = Cursors.Default;
 					return false;
 				}
 				generator.aogen_tex_end(opt.edge_flood);
@@ -1734,8 +1735,9 @@ namespace faogen
 							serializer.Serialize(file, obj_list.SelectedItems[0].Tag);
 						}
 					}
-					catch
+					catch(Exception ex)
 					{
+						MessageBox.Show(this, ex.Message, "faogen", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 				}
 			}

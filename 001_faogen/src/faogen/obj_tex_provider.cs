@@ -38,7 +38,7 @@ namespace faogen {
             get { return tex_size; }
             set {tex_size = value; }
         }
-        public uint edge_flood;
+        public uint edge_flood = 16;
 
         [Category("AO Texture")]
         [OrderedPropertyGrid.PropertyOrder(32)]
