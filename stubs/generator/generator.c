@@ -512,7 +512,9 @@ int aogen_vert_start(unsigned obj_index, unsigned depth_size, float zoffset, flo
 int aogen_tex_start(unsigned obj_index, unsigned depth_size, float zoffset, float overbright, unsigned icosa_segs,
 					int use_step, int hemi, unsigned width, unsigned height)
 {
-	if(width == 0 || height == 0 || !start_job(obj_index, depth_size, zoffset, overbright, icosa_segs, use_step, hemi))
+	/* a texture of more than 8192 x 8192 texels is refused */
+	if(width == 0 || height == 0 || (unsigned long long)width * height > 1u << 26 ||
+	   !start_job(obj_index, depth_size, zoffset, overbright, icosa_segs, use_step, hemi))
 		return 0;
 	object *o = &objects[obj_index];
 	int w = width, h = height, n = 0;
