@@ -40,12 +40,12 @@ namespace faogenbatch
 		
 		/// <summary>
 		/// Rounds up to a power of two: 600 gives 1024, 512 stays 512, 0 gives 1. Inputs above 2^31
-		/// make c wrap to 0 and loop forever.
+		/// give 2^31.
 		/// </summary>
 		private static uint get_next_power_of_2(uint x)
 		{
 			uint c=1;
-			while(c < x)
+			while(c < x && c < 0x80000000u)
 				c *= 2;
 			return c;
 		}
