@@ -54,6 +54,15 @@ static void grow(void **p, int *cap, int need, size_t elem)
 	*p = realloc(*p, *cap * elem);
 }
 
+/* scales v to unit length; a zero vector stays as it is */
+static void normalize(float *v)
+{
+	float l = sqrtf(v[0] * v[0] + v[1] * v[1] + v[2] * v[2]);
+	if(l > 0) {
+		v[0] /= l; v[1] /= l; v[2] /= l;
+	}
+}
+
 /* ---- licence: the stand-in is never registered ---- */
 
 const char *get_version(void) { return "0.0 (generator stand-in)"; }
@@ -295,10 +304,7 @@ static unsigned load_obj(const char *filename)
 			float *n = &o->nrm[3 * c];
 			if(o->key[3 * c + 2] < 0)
 				memcpy(n, &acc[3 * o->key[3 * c]], 3 * sizeof(float));
-			float l = sqrtf(n[0] * n[0] + n[1] * n[1] + n[2] * n[2]);
-			if(l > 0)
-				for(int k = 0; k < 3; k++)
-					n[k] /= l;
+			normalize(n);
 		}
 		finish_object(o);
 	}
@@ -374,12 +380,6 @@ typedef struct {
 } ao_job;
 
 static ao_job job;
-
-static void normalize(float *v)
-{
-	float l = sqrtf(v[0] * v[0] + v[1] * v[1] + v[2] * v[2]);
-	v[0] /= l; v[1] /= l; v[2] /= l;
-}
 
 /* the 10*q*q+2 vertices of an icosahedron whose edges are cut into q parts, on the unit sphere */
 static float *make_directions(unsigned q, unsigned *count)
@@ -547,9 +547,7 @@ int aogen_tex_start(unsigned obj_index, unsigned depth_size, float zoffset, floa
 					job.spos[3 * *s + k] = b[0] * o->pos[3 * c[0] + k] + b[1] * o->pos[3 * c[1] + k] + b[2] * o->pos[3 * c[2] + k];
 					job.snrm[3 * *s + k] = b[0] * o->nrm[3 * c[0] + k] + b[1] * o->nrm[3 * c[1] + k] + b[2] * o->nrm[3 * c[2] + k];
 				}
-				float *nr = &job.snrm[3 * *s];
-				if(nr[0] != 0 || nr[1] != 0 || nr[2] != 0)
-					normalize(nr);
+				normalize(&job.snrm[3 * *s]);
 			}
 	}
 	job.nsamples = n;
