@@ -3,7 +3,7 @@
  *
  * Built with gcc into libgenerator.so beside each program (stubs/generator/generator.targets);
  * Mono's DllImport finds it for "generator.dll". It holds only the functions that the two
- * P/Invoke wrappers declare (faogen generator.Designer.cs, faogenbatch generator.cs):
+ * P/Invoke wrappers declare (generator.cs in faogen and in faogenbatch):
  *  - licence: the stand-in never registers; every check refuses;
  *  - view: a plain stand-in that draws nothing and picks nothing;
  *  - scene: Wavefront OBJ files loaded and merged for real;
