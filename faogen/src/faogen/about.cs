@@ -12,7 +12,7 @@ namespace faogen
     {
         private System.Windows.Forms.Button ok_button;
         private System.Windows.Forms.Label img_label;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label info_label;
         private System.Windows.Forms.Button report_button;
         private System.Windows.Forms.Button register_button;
         private System.Windows.Forms.Button order_button;
@@ -53,7 +53,7 @@ namespace faogen
 
             // The last line depends on the registration check. A registered copy shows the name
             // returned by the native call, and any other copy shows the demo line.
-            label1.Text =
+            info_label.Text =
                 "Faogen " + version_string + "\n" +
                 "Copyright 2006 Sample Works.\n\n" +
                 "Fast ambient occlusion generator.\n\n" +
@@ -88,7 +88,7 @@ namespace faogen
             this.ok_button = new System.Windows.Forms.Button();
             this.register_button = new System.Windows.Forms.Button();
             this.img_label = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.info_label = new System.Windows.Forms.Label();
             this.report_button = new System.Windows.Forms.Button();
             this.order_button = new System.Windows.Forms.Button();
             this.home_button = new System.Windows.Forms.Button();
@@ -123,12 +123,12 @@ namespace faogen
             this.img_label.Size = new System.Drawing.Size(132, 132);
             this.img_label.TabIndex = 12;
             // 
-            // label1
+            // info_label
             // 
-            this.label1.Location = new System.Drawing.Point(149, 14);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(179, 131);
-            this.label1.TabIndex = 13;
+            this.info_label.Location = new System.Drawing.Point(149, 14);
+            this.info_label.Name = "info_label";
+            this.info_label.Size = new System.Drawing.Size(179, 131);
+            this.info_label.TabIndex = 13;
             // 
             // report_button
             // 
@@ -170,7 +170,7 @@ namespace faogen
             this.Controls.Add(this.home_button);
             this.Controls.Add(this.order_button);
             this.Controls.Add(this.report_button);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.info_label);
             this.Controls.Add(this.img_label);
             this.Controls.Add(this.register_button);
             this.Controls.Add(this.ok_button);

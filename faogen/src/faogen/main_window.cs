@@ -12,10 +12,10 @@ namespace faogen
 {
 	public class main_window : System.Windows.Forms.Form
 	{
-		private System.Windows.Forms.MenuItem menuItem1;
-		private System.Windows.Forms.MenuItem menuItem2;
-		private System.Windows.Forms.MenuItem menuItem3;
-		private System.Windows.Forms.MenuItem menuItem5;
+		private System.Windows.Forms.MenuItem menu_file;
+		private System.Windows.Forms.MenuItem menu_edit;
+		private System.Windows.Forms.MenuItem menu_help;
+		private System.Windows.Forms.MenuItem menu_file_sep;
 		private System.Windows.Forms.MainMenu main_menu;
 		private System.Windows.Forms.StatusBar status_bar;
 		private System.Windows.Forms.Panel tool_config;
@@ -50,29 +50,29 @@ namespace faogen
 		private System.Windows.Forms.Panel obj_setup_panel;
 		private System.Windows.Forms.MenuItem menu_view_3d;
 		private System.Windows.Forms.MenuItem menu_view_2d;
-		private System.Windows.Forms.MenuItem menuItem6;
-		private System.Windows.Forms.MenuItem menuItem4;
+		private System.Windows.Forms.MenuItem menu_view;
+		private System.Windows.Forms.MenuItem menu_view_sep1;
 		private System.Windows.Forms.MenuItem menu_view_wire;
 		private System.Windows.Forms.MenuItem menu_view_solid_wire;
 		private System.Windows.Forms.MenuItem menu_view_solid;
 		private System.Windows.Forms.MenuItem menu_view_ao;
 		private System.Windows.Forms.PropertyGrid obj_options_grid;
 		private System.Windows.Forms.MenuItem menu_edit_sel_none;
-		private System.Windows.Forms.MenuItem menuItem8;
+		private System.Windows.Forms.MenuItem menu_edit_sep1;
 		private System.Windows.Forms.MenuItem menu_edit_sel_all;
 		private System.Windows.Forms.MenuItem menu_edit_sel_inv;
 		private System.Windows.Forms.ToolBarButton generate_sel_button;
 		private System.Windows.Forms.MenuItem menu_help_manual;
 		private System.Windows.Forms.MenuItem menu_help_reg;
-		private System.Windows.Forms.MenuItem menuItem7;
+		private System.Windows.Forms.MenuItem menu_view_sep2;
 		private System.Windows.Forms.MenuItem menu_view_filter;
 		private System.Windows.Forms.MenuItem menu_file_merge;
-		private System.Windows.Forms.MenuItem menuItem9;
+		private System.Windows.Forms.MenuItem menu_edit_sep2;
 		private System.Windows.Forms.MenuItem menu_edit_del;
 		private System.Windows.Forms.MenuItem menu_view_backface;
 		private System.Windows.Forms.TextBox select_by_name_box;
 		private System.Windows.Forms.ListView obj_list;
-		private System.Windows.Forms.ColumnHeader columnHeader1;
+		private System.Windows.Forms.ColumnHeader objects_column;
 		private System.Windows.Forms.Splitter obj_setup_splitter;
 
 		private settings settings_ = settings.load();
@@ -370,32 +370,32 @@ namespace faogen
 			this.components = new System.ComponentModel.Container();
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(main_window));
 			this.main_menu = new System.Windows.Forms.MainMenu();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.menu_file = new System.Windows.Forms.MenuItem();
 			this.menu_file_open = new System.Windows.Forms.MenuItem();
 			this.menu_file_merge = new System.Windows.Forms.MenuItem();
 			this.menu_file_save = new System.Windows.Forms.MenuItem();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
+			this.menu_file_sep = new System.Windows.Forms.MenuItem();
 			this.menu_file_exit = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.menu_edit = new System.Windows.Forms.MenuItem();
 			this.menu_edit_sel_none = new System.Windows.Forms.MenuItem();
 			this.menu_edit_sel_all = new System.Windows.Forms.MenuItem();
 			this.menu_edit_sel_inv = new System.Windows.Forms.MenuItem();
-			this.menuItem8 = new System.Windows.Forms.MenuItem();
+			this.menu_edit_sep1 = new System.Windows.Forms.MenuItem();
 			this.menu_edit_del = new System.Windows.Forms.MenuItem();
-			this.menuItem9 = new System.Windows.Forms.MenuItem();
+			this.menu_edit_sep2 = new System.Windows.Forms.MenuItem();
 			this.menu_edit_options = new System.Windows.Forms.MenuItem();
-			this.menuItem6 = new System.Windows.Forms.MenuItem();
+			this.menu_view = new System.Windows.Forms.MenuItem();
 			this.menu_view_3d = new System.Windows.Forms.MenuItem();
 			this.menu_view_2d = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
+			this.menu_view_sep1 = new System.Windows.Forms.MenuItem();
 			this.menu_view_wire = new System.Windows.Forms.MenuItem();
 			this.menu_view_solid_wire = new System.Windows.Forms.MenuItem();
 			this.menu_view_solid = new System.Windows.Forms.MenuItem();
 			this.menu_view_ao = new System.Windows.Forms.MenuItem();
-			this.menuItem7 = new System.Windows.Forms.MenuItem();
+			this.menu_view_sep2 = new System.Windows.Forms.MenuItem();
 			this.menu_view_filter = new System.Windows.Forms.MenuItem();
 			this.menu_view_backface = new System.Windows.Forms.MenuItem();
-			this.menuItem3 = new System.Windows.Forms.MenuItem();
+			this.menu_help = new System.Windows.Forms.MenuItem();
 			this.menu_help_manual = new System.Windows.Forms.MenuItem();
 			this.menu_help_reg = new System.Windows.Forms.MenuItem();
 			this.menu_help_about = new System.Windows.Forms.MenuItem();
@@ -429,7 +429,7 @@ namespace faogen
 			this.generate_sel_button = new System.Windows.Forms.ToolBarButton();
 			this.select_by_name_box = new System.Windows.Forms.TextBox();
 			this.obj_list = new System.Windows.Forms.ListView();
-			this.columnHeader1 = new System.Windows.Forms.ColumnHeader();
+			this.objects_column = new System.Windows.Forms.ColumnHeader();
 			this.tool_config.SuspendLayout();
 			this.obj_setup_panel.SuspendLayout();
 			this.SuspendLayout();
@@ -437,21 +437,21 @@ namespace faogen
 			// main_menu
 			// 
 			this.main_menu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					  this.menuItem1,
-																					  this.menuItem2,
-																					  this.menuItem6,
-																					  this.menuItem3});
+																					  this.menu_file,
+																					  this.menu_edit,
+																					  this.menu_view,
+																					  this.menu_help});
 			// 
-			// menuItem1
+			// menu_file
 			// 
-			this.menuItem1.Index = 0;
-			this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menu_file.Index = 0;
+			this.menu_file.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menu_file_open,
 																					  this.menu_file_merge,
 																					  this.menu_file_save,
-																					  this.menuItem5,
+																					  this.menu_file_sep,
 																					  this.menu_file_exit});
-			this.menuItem1.Text = "&File";
+			this.menu_file.Text = "&File";
 			// 
 			// menu_file_open
 			// 
@@ -475,10 +475,10 @@ namespace faogen
 			this.menu_file_save.Text = "&Save Results...";
 			this.menu_file_save.Click += new System.EventHandler(this.menu_file_save_Click);
 			// 
-			// menuItem5
+			// menu_file_sep
 			// 
-			this.menuItem5.Index = 3;
-			this.menuItem5.Text = "-";
+			this.menu_file_sep.Index = 3;
+			this.menu_file_sep.Text = "-";
 			// 
 			// menu_file_exit
 			// 
@@ -486,18 +486,18 @@ namespace faogen
 			this.menu_file_exit.Text = "E&xit";
 			this.menu_file_exit.Click += new System.EventHandler(this.menu_file_exit_Click);
 			// 
-			// menuItem2
+			// menu_edit
 			// 
-			this.menuItem2.Index = 1;
-			this.menuItem2.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menu_edit.Index = 1;
+			this.menu_edit.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menu_edit_sel_none,
 																					  this.menu_edit_sel_all,
 																					  this.menu_edit_sel_inv,
-																					  this.menuItem8,
+																					  this.menu_edit_sep1,
 																					  this.menu_edit_del,
-																					  this.menuItem9,
+																					  this.menu_edit_sep2,
 																					  this.menu_edit_options});
-			this.menuItem2.Text = "&Edit";
+			this.menu_edit.Text = "&Edit";
 			// 
 			// menu_edit_sel_none
 			// 
@@ -520,10 +520,10 @@ namespace faogen
 			this.menu_edit_sel_inv.Text = "Select &Invert";
 			this.menu_edit_sel_inv.Click += new System.EventHandler(this.menu_edit_sel_inv_Click);
 			// 
-			// menuItem8
+			// menu_edit_sep1
 			// 
-			this.menuItem8.Index = 3;
-			this.menuItem8.Text = "-";
+			this.menu_edit_sep1.Index = 3;
+			this.menu_edit_sep1.Text = "-";
 			// 
 			// menu_edit_del
 			// 
@@ -532,10 +532,10 @@ namespace faogen
 			this.menu_edit_del.Text = "&Delete Selected";
 			this.menu_edit_del.Click += new System.EventHandler(this.menu_edit_del_Click);
 			// 
-			// menuItem9
+			// menu_edit_sep2
 			// 
-			this.menuItem9.Index = 5;
-			this.menuItem9.Text = "-";
+			this.menu_edit_sep2.Index = 5;
+			this.menu_edit_sep2.Text = "-";
 			// 
 			// menu_edit_options
 			// 
@@ -543,21 +543,21 @@ namespace faogen
 			this.menu_edit_options.Text = "&Options...";
 			this.menu_edit_options.Click += new System.EventHandler(this.menu_edit_options_Click);
 			// 
-			// menuItem6
+			// menu_view
 			// 
-			this.menuItem6.Index = 2;
-			this.menuItem6.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menu_view.Index = 2;
+			this.menu_view.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menu_view_3d,
 																					  this.menu_view_2d,
-																					  this.menuItem4,
+																					  this.menu_view_sep1,
 																					  this.menu_view_wire,
 																					  this.menu_view_solid_wire,
 																					  this.menu_view_solid,
 																					  this.menu_view_ao,
-																					  this.menuItem7,
+																					  this.menu_view_sep2,
 																					  this.menu_view_filter,
 																					  this.menu_view_backface});
-			this.menuItem6.Text = "&View";
+			this.menu_view.Text = "&View";
 			// 
 			// menu_view_3d
 			// 
@@ -577,10 +577,10 @@ namespace faogen
 			this.menu_view_2d.Text = "Texture &2D\tAlt+2";
 			this.menu_view_2d.Click += new System.EventHandler(this.menu_view_2d_Click);
 			// 
-			// menuItem4
+			// menu_view_sep1
 			// 
-			this.menuItem4.Index = 2;
-			this.menuItem4.Text = "-";
+			this.menu_view_sep1.Index = 2;
+			this.menu_view_sep1.Text = "-";
 			// 
 			// menu_view_wire
 			// 
@@ -618,10 +618,10 @@ namespace faogen
 			this.menu_view_ao.Text = "&Ambient Occlusion\tAlt+7";
 			this.menu_view_ao.Click += new System.EventHandler(this.menu_view_ao_Click);
 			// 
-			// menuItem7
+			// menu_view_sep2
 			// 
-			this.menuItem7.Index = 7;
-			this.menuItem7.Text = "-";
+			this.menu_view_sep2.Index = 7;
+			this.menu_view_sep2.Text = "-";
 			// 
 			// menu_view_filter
 			// 
@@ -637,14 +637,14 @@ namespace faogen
 			this.menu_view_backface.Text = "&Backface Culling";
 			this.menu_view_backface.Click += new System.EventHandler(this.menu_view_backface_Click);
 			// 
-			// menuItem3
+			// menu_help
 			// 
-			this.menuItem3.Index = 3;
-			this.menuItem3.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+			this.menu_help.Index = 3;
+			this.menu_help.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 																					  this.menu_help_manual,
 																					  this.menu_help_reg,
 																					  this.menu_help_about});
-			this.menuItem3.Text = "&Help";
+			this.menu_help.Text = "&Help";
 			// 
 			// menu_help_manual
 			// 
@@ -902,7 +902,7 @@ namespace faogen
 			// obj_list
 			// 
 			this.obj_list.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-																					   this.columnHeader1});
+																					   this.objects_column});
 			this.obj_list.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.obj_list.FullRowSelect = true;
 			this.obj_list.HideSelection = false;
@@ -914,10 +914,10 @@ namespace faogen
 			this.obj_list.View = System.Windows.Forms.View.Details;
 			this.obj_list.SelectedIndexChanged += new System.EventHandler(this.obj_list_SelectedIndexChanged);
 			// 
-			// columnHeader1
+			// objects_column
 			// 
-			this.columnHeader1.Text = "Objects";
-			this.columnHeader1.Width = 170;
+			this.objects_column.Text = "Objects";
+			this.objects_column.Width = 170;
 			this.init_view3d();
 			// 
 			// main_window

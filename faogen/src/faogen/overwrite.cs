@@ -12,7 +12,7 @@ namespace faogen
     {
         private System.Windows.Forms.Button cancel_button;
         private System.Windows.Forms.Button ok_button;
-        private System.Windows.Forms.CheckBox checkBox1;
+        private System.Windows.Forms.CheckBox always_overwrite_check;
         /// <summary>
         /// Required designer variable.
         /// </summary>
@@ -53,7 +53,7 @@ namespace faogen
         {
             this.cancel_button = new System.Windows.Forms.Button();
             this.ok_button = new System.Windows.Forms.Button();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
+            this.always_overwrite_check = new System.Windows.Forms.CheckBox();
             this.SuspendLayout();
             // 
             // cancel_button
@@ -76,14 +76,14 @@ namespace faogen
             this.ok_button.TabIndex = 2;
             this.ok_button.Text = "OK";
             // 
-            // checkBox1
+            // always_overwrite_check
             // 
-            this.checkBox1.FlatStyle = System.Windows.Forms.FlatStyle.System;
-            this.checkBox1.Location = new System.Drawing.Point(12, 296);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(368, 24);
-            this.checkBox1.TabIndex = 4;
-            this.checkBox1.Text = "Don\'t Ask Again -  Always Overwrite";
+            this.always_overwrite_check.FlatStyle = System.Windows.Forms.FlatStyle.System;
+            this.always_overwrite_check.Location = new System.Drawing.Point(12, 296);
+            this.always_overwrite_check.Name = "always_overwrite_check";
+            this.always_overwrite_check.Size = new System.Drawing.Size(368, 24);
+            this.always_overwrite_check.TabIndex = 4;
+            this.always_overwrite_check.Text = "Don\'t Ask Again -  Always Overwrite";
             // 
             // overwrite
             // 
@@ -91,7 +91,7 @@ namespace faogen
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.CancelButton = this.cancel_button;
             this.ClientSize = new System.Drawing.Size(386, 367);
-            this.Controls.Add(this.checkBox1);
+            this.Controls.Add(this.always_overwrite_check);
             this.Controls.Add(this.cancel_button);
             this.Controls.Add(this.ok_button);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;

@@ -9,9 +9,9 @@ namespace faogen
 	{
 		private System.Windows.Forms.Button cancel_button;
 		private System.Windows.Forms.Button ok_button;
-		private System.Windows.Forms.Label label1;
-		private System.Windows.Forms.Label label2;
-		private System.Windows.Forms.Label label3;
+		private System.Windows.Forms.Label name_label;
+		private System.Windows.Forms.Label serial_label;
+		private System.Windows.Forms.Label prompt_label;
 		private System.Windows.Forms.Button order_button;
         private System.Windows.Forms.TextBox serial_box;
 		private System.Windows.Forms.TextBox name_box;
@@ -46,9 +46,9 @@ namespace faogen
 			this.ok_button = new System.Windows.Forms.Button();
 			this.serial_box = new System.Windows.Forms.TextBox();
 			this.name_box = new System.Windows.Forms.TextBox();
-			this.label1 = new System.Windows.Forms.Label();
-			this.label2 = new System.Windows.Forms.Label();
-			this.label3 = new System.Windows.Forms.Label();
+			this.name_label = new System.Windows.Forms.Label();
+			this.serial_label = new System.Windows.Forms.Label();
+			this.prompt_label = new System.Windows.Forms.Label();
 			this.order_button = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
@@ -88,32 +88,32 @@ namespace faogen
 			this.name_box.TabIndex = 1;
 			this.name_box.Text = "";
 			// 
-			// label1
+			// name_label
 			// 
-			this.label1.Location = new System.Drawing.Point(7, 74);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(121, 20);
-			this.label1.TabIndex = 11;
-			this.label1.Text = "Registration Name:";
-			this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.name_label.Location = new System.Drawing.Point(7, 74);
+			this.name_label.Name = "name_label";
+			this.name_label.Size = new System.Drawing.Size(121, 20);
+			this.name_label.TabIndex = 11;
+			this.name_label.Text = "Registration Name:";
+			this.name_label.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
-			// label2
+			// serial_label
 			// 
-			this.label2.Location = new System.Drawing.Point(7, 102);
-			this.label2.Name = "label2";
-			this.label2.Size = new System.Drawing.Size(121, 20);
-			this.label2.TabIndex = 12;
-			this.label2.Text = "Serial Number:";
-			this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.serial_label.Location = new System.Drawing.Point(7, 102);
+			this.serial_label.Name = "serial_label";
+			this.serial_label.Size = new System.Drawing.Size(121, 20);
+			this.serial_label.TabIndex = 12;
+			this.serial_label.Text = "Serial Number:";
+			this.serial_label.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
-			// label3
+			// prompt_label
 			// 
-			this.label3.Location = new System.Drawing.Point(7, 46);
-			this.label3.Name = "label3";
-			this.label3.Size = new System.Drawing.Size(302, 20);
-			this.label3.TabIndex = 13;
-			this.label3.Text = "Enter Registration Information Here:";
-			this.label3.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.prompt_label.Location = new System.Drawing.Point(7, 46);
+			this.prompt_label.Name = "prompt_label";
+			this.prompt_label.Size = new System.Drawing.Size(302, 20);
+			this.prompt_label.TabIndex = 13;
+			this.prompt_label.Text = "Enter Registration Information Here:";
+			this.prompt_label.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
 			// order_button
 			// 
@@ -133,9 +133,9 @@ namespace faogen
 			this.CancelButton = this.cancel_button;
 			this.ClientSize = new System.Drawing.Size(320, 173);
 			this.Controls.Add(this.order_button);
-			this.Controls.Add(this.label3);
-			this.Controls.Add(this.label2);
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.prompt_label);
+			this.Controls.Add(this.serial_label);
+			this.Controls.Add(this.name_label);
 			this.Controls.Add(this.name_box);
 			this.Controls.Add(this.serial_box);
 			this.Controls.Add(this.cancel_button);
