@@ -258,7 +258,7 @@ namespace faogen
 				object[] obj_options = new object[obj_list.SelectedItems.Count];
 				for(int i = 0; i < obj_list.SelectedItems.Count; i++)
 				{
-					obj_options[i] = (object)obj_list.SelectedItems[i].Tag;
+					obj_options[i] = obj_list.SelectedItems[i].Tag;
 				}
 				obj_options_grid.SelectedObjects = obj_options;
 				
@@ -266,9 +266,9 @@ namespace faogen
 				// is shown pushed.
 				int check_mode = check_same_mode();
 				
-				occl_mode.Pushed = check_mode == 0;
-				vertex_mode.Pushed = check_mode == 1;
-				texture_mode.Pushed = check_mode == 2;
+				occl_mode.Pushed = check_mode == (int)generation_modes.none;
+				vertex_mode.Pushed = check_mode == (int)generation_modes.vertices;
+				texture_mode.Pushed = check_mode == (int)generation_modes.textures;
 				
 				texture_mode.Enabled = check_all_has_texcoords();
 			}
@@ -1020,7 +1020,7 @@ namespace faogen
 				// provider. copy_options then takes only the generation settings from the loaded
 				// one.
 				new_opt.copy_from(old_opt);
-				item.Tag = (object)new_opt;
+				item.Tag = new_opt;
 			}
 			else if(opt.GetType() == typeof(obj_vert_only_provider))
 			{
@@ -1028,7 +1028,7 @@ namespace faogen
 				obj_vert_only_provider new_opt = new obj_vert_only_provider();
 				new_opt.copy_from(old_opt);
 				new_opt.copy_options( (obj_vert_only_provider)opt );
-				item.Tag = (object)new_opt;
+				item.Tag = new_opt;
 			}
 			else if(opt.GetType() == typeof(obj_tex_provider) && old_opt.has_texcoords)
 			{
@@ -1036,7 +1036,7 @@ namespace faogen
 				obj_tex_provider new_opt = new obj_tex_provider();
 				new_opt.copy_from(old_opt);
 				new_opt.copy_options( (obj_tex_provider)opt );
-				item.Tag = (object)new_opt;
+				item.Tag = new_opt;
 			}
 		} 
 
@@ -1090,7 +1090,7 @@ namespace faogen
 				opt.dimensions = new dimensions_provider(oi.size_x, oi.size_y, oi.size_z);
 
 				ListViewItem it = new ListViewItem( opt.name );
-				it.Tag = (object)opt;
+				it.Tag = opt;
 				obj_list.Items.Add(it);
 				
 				// Each new item starts as textures when it has texcoords, otherwise vertices.
@@ -1184,15 +1184,15 @@ namespace faogen
 				item.ImageIndex = type;
 				if(type == (int)generation_modes.none)
 				{
-					item.Tag = (object)new obj_info_provider();
+					item.Tag = new obj_info_provider();
 				}
 				else if(type == (int)generation_modes.vertices)
 				{
-					item.Tag = (object)new obj_vert_only_provider();
+					item.Tag = new obj_vert_only_provider();
 				}
 				else
 				{
-					item.Tag = (object)new obj_tex_provider();
+					item.Tag = new obj_tex_provider();
 				}
 				((obj_info_provider)item.Tag).copy_from(old_opt);
 			}
