@@ -286,12 +286,8 @@ namespace faogen
 		public main_window(bool registered, string[] args)
 		{
 			InitializeComponent();
-			uint back_color = settings_.background_color_;
-			uint edges_color = settings_.edges_color_;
-			uint solid_color = settings_.solid_color_;
-			uint bbox_color = settings_.bbox_color_;
 			int up_axis = (settings_.UpAxis == settings.up_axis.Z) ? 0 : 1;
-			generator.set_settings(back_color, edges_color, solid_color, bbox_color, up_axis, settings_.FOV,
+			generator.set_settings(settings_.background_color_, settings_.edges_color_, settings_.solid_color_, settings_.bbox_color_, up_axis, settings_.FOV,
 								   settings_.AntiAliasLines ? 1 : 0, settings_.MipMaps ? 1 : 0,
 								   (int)settings_.ImageSaveFormat);
 			menu_view_filter.Checked = settings_.smooth_textures_;
@@ -1319,12 +1315,8 @@ namespace faogen
 			if(opt_dialog.ShowDialog(this) == DialogResult.OK)
 			{
 				settings_ = (settings)opt_dialog.grid.SelectedObject;
-				uint back_color = settings_.background_color_;
-				uint edges_color = settings_.edges_color_;
-				uint solid_color = settings_.solid_color_;
-				uint bbox_color = settings_.bbox_color_;
 				int up_axis = ( settings_.UpAxis == settings.up_axis.Z ) ? 0 : 1;
-				generator.set_settings(back_color, edges_color, solid_color, bbox_color, up_axis, settings_.FOV,
+				generator.set_settings(settings_.background_color_, settings_.edges_color_, settings_.solid_color_, settings_.bbox_color_, up_axis, settings_.FOV,
 									   settings_.AntiAliasLines ? 1 : 0, settings_.MipMaps ? 1 : 0,
 									   (int)settings_.ImageSaveFormat);
 				view3d_panel.Invalidate(false);
