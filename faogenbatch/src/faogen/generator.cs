@@ -202,32 +202,27 @@ namespace faogen
 		{
 			// The returned pointer is native memory and is copied, not freed; the same holds for
 			// every marshal helper below.
-			System.IntPtr ptr = get_version();
-			return System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
+			return Marshal.PtrToStringAnsi(get_version());
 		}
 
 		public static string registration_name_marshal()
 		{
-			System.IntPtr ptr = registration_name();
-			return System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
+			return Marshal.PtrToStringAnsi(registration_name());
 		}
 
 		public static string get_format_ext_marshal(uint i)
 		{
-			System.IntPtr ptr = get_format_ext(i);
-			return System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
+			return Marshal.PtrToStringAnsi(get_format_ext(i));
 		}
 
 		public static string get_format_desc_marshal(uint i)
 		{
-			System.IntPtr ptr = get_format_desc(i);
-			return System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
+			return Marshal.PtrToStringAnsi(get_format_desc(i));
 		}
 
 		public static string get_next_texture_name_marshal()
 		{
-			System.IntPtr ptr = get_next_texture_name();
-			return System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
+			return Marshal.PtrToStringAnsi(get_next_texture_name());
 		}
 	};
 
