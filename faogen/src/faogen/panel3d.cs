@@ -1,4 +1,3 @@
-#pragma warning disable
 namespace faogen
 {
     using System;
@@ -81,15 +80,15 @@ namespace faogen
                 // Buttons accumulate while held, so a second press during a drag reports both.
                 pressed_buttons |= e.Button;
                 
-                uint index = 0;
+                uint buttons = 0;
                 
                 // Button mask for the engine: left is 1, middle 2, right 4, so left plus right
                 // gives 5.
-                if ((pressed_buttons & MouseButtons.Left) != 0) index |= 1;
-                if ((pressed_buttons & MouseButtons.Middle) != 0) index |= 2;
-                if ((pressed_buttons & MouseButtons.Right) != 0) index |= 4;
+                if ((pressed_buttons & MouseButtons.Left) != 0) buttons |= 1;
+                if ((pressed_buttons & MouseButtons.Middle) != 0) buttons |= 2;
+                if ((pressed_buttons & MouseButtons.Right) != 0) buttons |= 4;
                 
-                generator.mouse_down((uint)e.X, (uint)e.Y, index);
+                generator.mouse_down((uint)e.X, (uint)e.Y, buttons);
                 
                 press_x = e.X;
                 press_y = e.Y;
@@ -100,13 +99,13 @@ namespace faogen
         {
             if (pressed_buttons != MouseButtons.None)
             {
-                uint index = 0;
+                uint buttons = 0;
                 
-                if ((pressed_buttons & MouseButtons.Left) != 0) index |= 1;
-                if ((pressed_buttons & MouseButtons.Middle) != 0) index |= 2;
-                if ((pressed_buttons & MouseButtons.Right) != 0) index |= 4;
+                if ((pressed_buttons & MouseButtons.Left) != 0) buttons |= 1;
+                if ((pressed_buttons & MouseButtons.Middle) != 0) buttons |= 2;
+                if ((pressed_buttons & MouseButtons.Right) != 0) buttons |= 4;
                 
-                generator.mouse_move((uint)e.X, (uint)e.Y, index);
+                generator.mouse_move((uint)e.X, (uint)e.Y, buttons);
                 Invalidate(false);
             }
             base.OnMouseMove(e);
