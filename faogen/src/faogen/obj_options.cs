@@ -248,14 +248,14 @@ namespace faogen
 
             if (other is obj_vert_only_provider)
             {
-                obj_vert_only_provider ocvo = (obj_vert_only_provider)other;
+                obj_vert_only_provider other_vert = (obj_vert_only_provider)other;
 
-                depth_size = ocvo.depth_size;
-                depth_offset = ocvo.depth_offset;
-                overbright = ocvo.overbright;
-                use_step = ocvo.use_step;
-                icosa_segs = ocvo.icosa_segs;
-                hemisphere = ocvo.hemisphere;
+                depth_size = other_vert.depth_size;
+                depth_offset = other_vert.depth_offset;
+                overbright = other_vert.overbright;
+                use_step = other_vert.use_step;
+                icosa_segs = other_vert.icosa_segs;
+                hemisphere = other_vert.hemisphere;
             }
             else
             {
